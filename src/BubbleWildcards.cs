@@ -19,9 +19,9 @@ public class BubbleWildcards : GenericDialog {
 
 
 	void OnEnable() {
-		// In menu or unknown state no handlers are attached, and OnDisable makes the same check so
+		// In initializing or unknown state no handlers are attached, and OnDisable makes the same check so
 		// subscribe and unsubscribe stay paired.
-		if (Globals.appState == AppState.menu || Globals.appState == AppState.unknown) return;
+		if (Globals.appState == AppState.initializing || Globals.appState == AppState.unknown) return;
 
 		UpdateBuy();
 
@@ -34,7 +34,7 @@ public class BubbleWildcards : GenericDialog {
 	}
 
 	void OnDisable() {
-		if (Globals.appState == AppState.menu || Globals.appState == AppState.unknown) return;
+		if (Globals.appState == AppState.initializing || Globals.appState == AppState.unknown) return;
 
 		Economy.WildcardsChangedEvent -= OnWildcardsChanged;
 		Economy.PurchaseFinishedEvent -= OnPurchaseFinished;

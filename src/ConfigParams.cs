@@ -44,9 +44,7 @@ public class ConfigParams : MonoBehaviour
         gesturePower = UserPrefs.getFloat("gesturePower", gesturePower);
         applyTorque = UserPrefs.getBool("applyTorque", applyTorque);
         applyForce = UserPrefs.getBool("applyForce", applyForce);
-        // This assigns applyForce from the "applyGesturePower" key, so the result of the line
-        // above is overwritten.
-        applyForce = UserPrefs.getBool("applyGesturePower", applyGesturePower);
+        applyGesturePower = UserPrefs.getBool("applyGesturePower", applyGesturePower);
         gravity = -9.81f;
         ballDrag = 0.1f;
     }
@@ -80,6 +78,26 @@ public class ConfigParams : MonoBehaviour
         {
             SaveValues();
         }
+    }
+
+    /// <summary>
+    /// The tuning panel: a row for each value SaveValues writes.
+    /// </summary>
+    void OnGUI()
+    {
+        FloatControls(new Vector2(10, 10), "ballMass", ballMass, 0.5f, out ballMass);
+        FloatControls(new Vector2(10, 55), "camDistance", camDistance, 0.5f, out camDistance);
+        FloatControls(new Vector2(10, 100), "camAngleVertical", camAngleVertical, 1f, out camAngleVertical);
+        FloatControls(new Vector2(10, 145), "forcePower", forcePower, 0.1f, out forcePower);
+        FloatControls(new Vector2(10, 190), "torquePower", torquePower, 0.1f, out torquePower);
+        FloatControls(new Vector2(10, 235), "forcePowerAir", forcePowerAir, 0.1f, out forcePowerAir);
+        FloatControls(new Vector2(10, 280), "torquePowerAir", torquePowerAir, 0.1f, out torquePowerAir);
+        FloatControls(new Vector2(10, 325), "gesturePower", gesturePower, 0.1f, out gesturePower);
+        FloatControls(new Vector2(10, 370), "gravity", gravity, 0.5f, out gravity);
+        FloatControls(new Vector2(10, 415), "ballDrag", ballDrag, 0.05f, out ballDrag);
+        BoolControls(new Vector2(10, 460), "applyTorque ", applyTorque, out applyTorque);
+        BoolControls(new Vector2(10, 485), "applyForce ", applyForce, out applyForce);
+        BoolControls(new Vector2(10, 510), "applyGesturePower ", applyGesturePower, out applyGesturePower);
     }
 
     /// <summary>

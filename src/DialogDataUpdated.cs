@@ -11,7 +11,7 @@ public class DialogDataUpdated : GenericDialog {
 
 
 	public void OnEnable() {
-		if (Globals.appState == AppState.menu || Globals.appState == AppState.unknown) return;
+		if (Globals.appState == AppState.initializing || Globals.appState == AppState.unknown) return;
 
 		int points = Economy.totalBonusPoints;
 		textQuantity.text = points.ToString();

@@ -30,7 +30,7 @@ public class DialogHelp : GenericDialog {
 	}
 
 	void OnEnable() {
-		if (Globals.appState == AppState.menu || Globals.appState == AppState.unknown) return;
+		if (Globals.appState == AppState.initializing || Globals.appState == AppState.unknown) return;
 
 		SetFirstPage();
 
@@ -38,7 +38,7 @@ public class DialogHelp : GenericDialog {
 	}
 	
 	void OnDisable() {
-		if (Globals.appState == AppState.menu || Globals.appState == AppState.unknown) return;
+		if (Globals.appState == AppState.initializing || Globals.appState == AppState.unknown) return;
 
 		string clickName = "Next";
 		// Indices 0 to 3 log the step reached; index 4 or more, including the increment made on

@@ -374,7 +374,7 @@ public class EconomyVariableSettings
                     for (int timeNo=0; timeNo<times.Length; timeNo++)
                     {
                         // Times are read as int and stored as float.
-                        timesForThisLevel.Add(int.Parse(times[timeNo]));
+                        timesForThisLevel.Add(float.Parse(times[timeNo]));
                     }
 
                     // Add throws if the string holds the same level number twice.

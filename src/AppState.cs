@@ -1,0 +1,9 @@
+public enum AppState
+{
+	unknown,
+	initializing,
+	update,
+	loading,
+	menu,
+	game
+}

@@ -1,0 +1,5 @@
+public enum CameraHorizontalFollowMode
+{
+	None,
+	Follow
+}

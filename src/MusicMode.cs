@@ -1,0 +1,9 @@
+/// <summary>
+/// unknown resumes the last music played.
+/// </summary>
+public enum MusicMode
+{
+	unknown,
+	menu,
+	game
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a camera-view controller's handle.
+/// </summary>
+public class PresetsCameraView : MonoBehaviour {
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+// Runs the game from its start, as a player would: typed commands in, what it prints out.
+public class GameRun : IDisposable
+{
+    public readonly string dataPath = Path.Combine(Path.GetTempPath(), "ballgame-test-" + Guid.NewGuid().ToString("N"));
+
+    public string Play(params string[] commands)
+    {
+        return PlayWith("", commands);
+    }
+
+    public string PlayWith(string options, params string[] commands)
+    {
+        var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Start.dll") + "\" --data \"" + dataPath + "\" " + options);
+        info.RedirectStandardInput = true;
+        info.RedirectStandardOutput = true;
+        info.UseShellExecute = false;
+        using (var process = Process.Start(info))
+        {
+            var output = process.StandardOutput.ReadToEndAsync();
+            foreach (string command in commands)
+                process.StandardInput.WriteLine(command);
+            process.StandardInput.WriteLine("quit");
+            process.StandardInput.Close();
+            process.WaitForExit(120000);
+            return output.Result;
+        }
+    }
+
+    public void Dispose()
+    {
+        if (Directory.Exists(dataPath))
+            Directory.Delete(dataPath, true);
+    }
+}
