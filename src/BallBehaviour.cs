@@ -241,6 +241,11 @@ public class BallBehaviour : MonoBehaviour
     /// </summary>
     public void SetManualData(Vector3 position, Quaternion rotation, Vector3 velocity, Vector3 angularVelocity)
     {
+        if (IsInvoking("Spawn")) // A replay that starts with a respawn: spawn now, not in its midst
+        {
+            CancelInvoke("Spawn");
+            Spawn();
+        }
         manual = true;
         body.isKinematic = false;
         transform.position = position;

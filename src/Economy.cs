@@ -148,6 +148,11 @@ public class Economy : MonoBehaviour
             timeAppReceivedFocus = DateTime.UtcNow;
     }
 
+    void OnApplicationQuit()
+    {
+        DoSave();
+    }
+
     #region load and save
 
     void Load()
@@ -200,7 +205,6 @@ public class Economy : MonoBehaviour
         {
             e.settings.Overwrite(shipped);
             e.LoadManagersSettings();
-            e.DoSave();
         }
         else if (e.m_applicationVersionChanged && shipped != null && shipped.date > e.settings.date)
         {
@@ -212,6 +216,7 @@ public class Economy : MonoBehaviour
         }
         if (!e.m_gameDataUpdated)
             UserPrefs.setString("applicationVersion", Application.version);
+        e.DoSave();
     }
 
     public static void ApplyNewSettings()

@@ -373,7 +373,6 @@ public class EconomyVariableSettings
                     var times = varyingLevelSettings[1].Split(',');
                     for (int timeNo=0; timeNo<times.Length; timeNo++)
                     {
-                        // Times are read as int and stored as float.
                         timesForThisLevel.Add(float.Parse(times[timeNo]));
                     }
 

@@ -59,7 +59,10 @@ static class Commands
 					}
 				case "gui":
 					if (rest.Length > 0)
+					{
 						GUI.Click(rest);
+						EngineLoop.SendGUI();
+					}
 					EngineLoop.SendGUI();
 					foreach (string s in GUI.drawn)
 						Console.WriteLine("  " + s);
@@ -168,7 +171,7 @@ static class Commands
 		}
 	}
 
-	// The object's state and the texts under it, inactive ones marked.
+	// The object's state and the texts and sprites under it, inactive ones marked.
 	static void Show(string name)
 	{
 		GameObject go = Need(name);
@@ -176,12 +179,16 @@ static class Commands
 			return;
 		Vector3 v = go.transform.position;
 		Console.WriteLine(name + (go.activeInHierarchy ? " active" : " inactive") + string.Format(inv, " at {0:0.##} {1:0.##} {2:0.##}", v.x, v.y, v.z));
-		foreach (Text text in go.GetComponentsInChildren<Text>(true))
+		foreach (Graphic g in go.GetComponentsInChildren<Graphic>(true))
 		{
-			string path = text.name;
-			for (Transform p = text.transform.parent; text.transform != go.transform && p != go.transform; p = p.parent)
+			Text text = g as Text;
+			Image image = g as Image;
+			if (text == null && (image == null || image.sprite == null))
+				continue;
+			string path = g.name;
+			for (Transform p = g.transform.parent; g.transform != go.transform && p != go.transform; p = p.parent)
 				path = p.name + "/" + path;
-			Console.WriteLine("  " + path + (text.gameObject.activeInHierarchy ? "" : " (inactive)") + ": " + text.text);
+			Console.WriteLine("  " + path + (g.gameObject.activeInHierarchy ? "" : " (inactive)") + ": " + (text != null ? text.text : "[" + image.sprite.name + "]"));
 		}
 	}
 }

@@ -32,6 +32,8 @@ static class Scene
 		Root("FadeToBlack", typeof(MeshFilter), typeof(MeshRenderer), typeof(FadeToBlack)).GetComponent<MeshRenderer>().material = new Material();
 		Root("UI", typeof(UserInterface));
 		Root("Tutorial Canvas", typeof(TutorialInterface));
+		GameObject share = Root("ShareScreenshot", typeof(Camera), typeof(ShareScreenshot));
+		share.GetComponent<ShareScreenshot>().cam = share.GetComponent<Camera>();
 		// Fields of a type that one scene object holds point at it; the rest get children.
 		foreach (GameObject go in roots)
 			foreach (Component c in go.GetComponents<Component>())
@@ -40,6 +42,12 @@ static class Scene
 		foreach (GameObject go in roots)
 			foreach (Component c in go.GetComponents<Component>())
 				Fill(c, 0);
+		// What the scene file sets by hand: which reward each notification item stands for.
+		DialogNotifications notifications = Scene.Find("UI").GetComponent<UserInterface>().dialogNotifications;
+		notifications.notificationLives.notificationName = NotificationsManager.NotificationName.DailyReward;
+		notifications.notificationFacebook.notificationName = NotificationsManager.NotificationName.Facebook;
+		notifications.notificationTwitter.notificationName = NotificationsManager.NotificationName.Twitter;
+		notifications.notificationRewardedAd.notificationName = NotificationsManager.NotificationName.RewardedAd;
 		Resources.provider = Provide;
 		foreach (GameObject go in roots)
 			go.SetActive(true);
@@ -110,7 +118,7 @@ static class Scene
 			return singles[t];
 		GameObject go = Child(owner.gameObject, name, null);
 		// Dialogs start hidden, as in the scene.
-		if (typeof(GenericDialog).IsAssignableFrom(t) && t != typeof(ButtonNotifications))
+		if (typeof(GenericDialog).IsAssignableFrom(t) && t != typeof(ButtonNotifications) && t != typeof(NotificationItem))
 			go.SetActive(false);
 		if (t == typeof(GameObject))
 			return go;
