@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.Json.Nodes;
 
 // Runs the game from its start, as a player would: typed commands in, what it prints out.
 public class GameRun : IDisposable
@@ -28,6 +29,19 @@ public class GameRun : IDisposable
             process.WaitForExit(120000);
             return output.Result;
         }
+    }
+
+    // Sets a saved value before the next start, as an earlier session of the player would have left it
+    // (section: "ints", "floats" or "strings").
+    public void Pref(string section, string key, JsonNode value)
+    {
+        string file = Path.Combine(dataPath, "playerprefs.json");
+        Directory.CreateDirectory(dataPath);
+        JsonObject prefs = File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)).AsObject() : new JsonObject();
+        if (prefs[section] == null)
+            prefs[section] = new JsonObject();
+        prefs[section][key] = value;
+        File.WriteAllText(file, prefs.ToJsonString());
     }
 
     public void Dispose()
