@@ -623,8 +623,9 @@ public class NotificationsManager
         /// <returns>TRUE if under available and daily limit is not reached</returns>
 		public bool IsReady ()
 		{
-            // A dailyLimit of zero or less means no limit. This check uses the stored count, and
-            // the count is reset for a new day only in Complete.
+            // A dailyLimit of zero or less means no limit. The stored count is reset first when
+            // the last completion was on an earlier day.
+            CheckForDailyLimitReset();
             if (dailyLimit > 0 && dailyCount >= dailyLimit)
                 return false;
 

@@ -14,12 +14,15 @@ static class Scene
 	public static List<GameObject> roots = new List<GameObject>();
 	static Dictionary<Type, Component> singles = new Dictionary<Type, Component>();
 	static Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-	static GameObject spawnPrefab;
+	static GameObject spawnPrefab, bulletPrefab;
 	// Arrays that callers index by a fixed count; the others get 6 elements.
 	static Dictionary<string, int> arrayLengths = new Dictionary<string, int> { { "titlePoints", 5 }, { "pointsImage", 5 }, { "levelTimeText", 3 } };
 
 	public static void Build(bool editMode)
 	{
+		// The project's DOTween settings: tweens run on unscaled time, as the game's fades must while it
+		// is paused at timeScale 0 (pause dialog, no-lives dialogs, the exit to the menu from them).
+		DG.Tweening.DOTween.defaultTimeScaleIndependent = true;
 		Root("_GAME_", typeof(Game), typeof(Globals), typeof(GameMaster), typeof(Economy));
 		Root("GameTimeKeeper", typeof(GameTimeKeeper));
 		Root("Main Camera", typeof(Camera), typeof(OrbitCamera)).tag = "MainCamera";
@@ -48,6 +51,8 @@ static class Scene
 		notifications.notificationFacebook.notificationName = NotificationsManager.NotificationName.Facebook;
 		notifications.notificationTwitter.notificationName = NotificationsManager.NotificationName.Twitter;
 		notifications.notificationRewardedAd.notificationName = NotificationsManager.NotificationName.RewardedAd;
+		// The loading image is hidden until a purchase, an ad or a share shows it.
+		Scene.Find("UI").GetComponent<UserInterface>().loadingImage.gameObject.SetActive(false);
 		Resources.provider = Provide;
 		foreach (GameObject go in roots)
 			go.SetActive(true);
@@ -167,7 +172,7 @@ static class Scene
 		go.SetActive(true);
 	}
 
-	// A blank level: start, finish with its LevelEnd trigger, and one checkpoint controller.
+	// A blank level: start, finish with its LevelEnd trigger, a checkpoint controller and the other level parts.
 	static GameObject LevelPrefab(string name)
 	{
 		if (spawnPrefab == null)
@@ -191,8 +196,57 @@ static class Scene
 		controller.triggerBox.AddComponent<BoxCollider>().isTrigger = true;
 		controller.triggerBox.AddComponent<CheckPointOnContact>();
 		controller.spawnPoint = Child(cp, "spawnPoint", new Vector3(0, 0.5f, 0));
+		LevelParts(level);
 		Asset(level);
 		return level;
+	}
+
+	// The other level controllers, with their fields as a saved level prefab holds them: a ball spawn
+	// point, two bullet-ball spawners (the second with the handle it was saved with) and a
+	// camera-view box.
+	static void LevelParts(GameObject level)
+	{
+		if (bulletPrefab == null)
+		{
+			bulletPrefab = new GameObject("BulletBall");
+			bulletPrefab.SetActive(false);
+			bulletPrefab.AddComponent<SphereCollider>();
+			bulletPrefab.AddComponent<BulletBall>();
+			Asset(bulletPrefab);
+		}
+		Child(level, "BallSpawnPoint", new Vector3(0, 0.5f, 2)).AddComponent<ControllerBallSpawnPoint>();
+
+		ControllerBulletBallSpawner spawner = Child(level, "BulletBallSpawner", new Vector3(3, 0.5f, 5)).AddComponent<ControllerBulletBallSpawner>();
+		spawner.bulletBall = bulletPrefab;
+		spawner.bulletSpeed = 5;
+		spawner.bulletRange = 10;
+
+		GameObject s2 = Child(level, "BulletBallSpawner2", new Vector3(-3, 0.5f, 5));
+		ControllerBulletBallSpawner2 spawner2 = s2.AddComponent<ControllerBulletBallSpawner2>();
+		spawner2.bulletBall = bulletPrefab;
+		spawner2.bulletSpeed = 5;
+		spawner2.bulletRange = 10;
+		spawner2.spawner = Child(s2, "spawner", new Vector3(0, 0, -4.5f));
+		spawner2.receiver = Child(s2, "receiver", new Vector3(0, 0, 4.5f));
+		spawner2.startPortal = Child(s2, "startPortal", new Vector3(0, 0, -5));
+		spawner2.endPortal = Child(s2, "endPortal", new Vector3(0, 0, 5));
+		GameObject handle = Child(level, "RC BulletBallSpawner2", new Vector3(-3, 0.5f, 5));
+		handle.transform.localScale = new Vector3(1, 1, 10);
+		spawner2.remoteControl = handle.AddComponent<RemoteControl>();
+		spawner2.remoteControl.controller = spawner2;
+		spawner2.remoteControl.scale = new Vector3(1, 1, 10);
+		handle.AddComponent<PresetsBulletBallSpawner2>().bulletSpeed = 5;
+
+		GameObject view = Child(level, "CameraView", new Vector3(0, 0, 15));
+		ControllerCameraView camera = view.AddComponent<ControllerCameraView>();
+		camera.viewType = CameraHorizontalFollowMode.Follow;
+		camera.width = camera.lenght = 4;
+		camera.height = 2;
+		camera.cube = Child(view, "cube", Vector3.zero);
+		camera.cube.transform.localScale = new Vector3(4, 2, 4);
+		camera.cube.AddComponent<MeshFilter>();
+		camera.cube.AddComponent<MeshRenderer>();
+		camera.cube.AddComponent<BoxCollider>().isTrigger = true;
 	}
 
 	static GameObject Child(GameObject parent, string name, Vector3? localPosition)

@@ -25,6 +25,9 @@ namespace DG.Tweening
     {
         internal static List<Tween> tweens = new List<Tween>();
 
+        // As in DOTween's settings (DOTweenSettings asset): new tweens ignore Time.timeScale when true.
+        public static bool defaultTimeScaleIndependent = false;
+
         static DOTween()
         {
             EngineLoop.TweenUpdate += Update;

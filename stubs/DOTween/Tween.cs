@@ -18,6 +18,7 @@ namespace DG.Tweening
 
         internal Tween()
         {
+            unscaled = DOTween.defaultTimeScaleIndependent;
             DOTween.tweens.Add(this);
         }
 
