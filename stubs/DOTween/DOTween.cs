@@ -7,7 +7,6 @@ namespace DG.Tweening
     public delegate T DOGetter<T>();
     public delegate void DOSetter<T>(T pNewValue);
     public delegate void TweenCallback();
-    public delegate void TweenCallback<T>(T value);
 
     public enum Ease
     {
@@ -19,7 +18,6 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo, Incremental }
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 
     public static class DOTween
     {
@@ -80,29 +78,6 @@ namespace DG.Tweening
                 }
             }
             return n;
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (Tween t in tweens.ToArray())
-            {
-                if (t.active && t.parent == null) { t.Kill(complete); n++; }
-            }
-            return n;
-        }
-    }
-
-    public static class DOVirtual
-    {
-        public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
-        {
-            return DOTween.Sequence().AppendInterval(delay).AppendCallback(callback).SetUpdate(ignoreTimeScale);
-        }
-
-        public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate)
-        {
-            return DOTween.To(x => onVirtualUpdate(x), from, to, duration);
         }
     }
 }

@@ -207,14 +207,6 @@ namespace DG.Tweening
             return this;
         }
 
-        public Sequence PrependInterval(float interval)
-        {
-            foreach (Item item in items) item.at += interval;
-            duration += interval;
-            lastInsert += interval;
-            return this;
-        }
-
         public Sequence InsertCallback(float atPosition, TweenCallback callback)
         {
             Add(new Item { at = atPosition, callback = callback });
