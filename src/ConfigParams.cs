@@ -120,13 +120,13 @@ public class ConfigParams : MonoBehaviour
         if (GUI.Button(new Rect(pos.x + labelHorizontalSpace, pos.y, buttonSize, buttonSize), "-"))
         {
             varToChange -= step;
-            // Saving here runs before the caller assigns targetVar, so the stored value is the one
-            // before this press.
+            targetVar = varToChange;
             SaveValues();
         }
         if (GUI.Button(new Rect(pos.x + labelHorizontalSpace + buttonSize + labelValueSpace, pos.y, buttonSize, buttonSize), "+"))
         {
             varToChange += step;
+            targetVar = varToChange;
             SaveValues();
         }
 
@@ -150,6 +150,7 @@ public class ConfigParams : MonoBehaviour
         if(GUI.Button(new Rect(pos.x, pos.y, singleButtonHorizontalSpace, singleButtonVerticalSpace), label+(currentValue.ToString())))
         {
             varToChange = !varToChange;
+            targetVar = varToChange;
             SaveValues();
         }
 

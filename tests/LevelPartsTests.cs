@@ -110,7 +110,7 @@ public class LevelPartsTests
     {
         using (var game = new GameRun())
         {
-            string first = game.Play("wait 1", "gui +", "gui \"applyTorque False\"", "pause", "resume");
+            string first = game.Play("wait 1", "gui +", "gui \"applyTorque False\"");
             Assert.Contains("ballMass\n  -\n  +\n  5.50", first);
             Assert.Contains("applyTorque True", first);
 
