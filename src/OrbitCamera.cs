@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The singleton camera on "Main Camera": orbits behind the ball at ConfigParams' distance and
-/// vertical angle; in Follow mode (set by a CameraViewTrigger) it turns after the ball's heading.
+/// vertical angle; in Follow mode (set by a CameraViewTrigger, cleared at each spawn at the level
+/// start) it turns after the ball's heading.
 /// </summary>
 public class OrbitCamera : MonoBehaviour
 {
@@ -38,6 +39,8 @@ public class OrbitCamera : MonoBehaviour
     {
         watchSpawnPoint = true;
         yaw = SpawnPoint.rotation.eulerAngles.y;
+        if (SpawnPoint.isLevelStart)
+            followMode = CameraHorizontalFollowMode.None;
     }
 
     public void CustomBehaviourEndAll()

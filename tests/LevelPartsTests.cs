@@ -61,7 +61,8 @@ public class LevelPartsTests
             string play = game.Play(InLevel1("show \"Checkpoint  1\"", "show \"CP  1\"",
                 "show \"BulletBallSpawner/BulletBall(Clone)\"", "show \"BulletBallSpawner2/BulletBall(Clone)\"", "show \"BulletBallSpawner2/spawner\"",
                 "show CameraView", "swipe 640 200 640 600", "wait 0.5", "enter CameraViewSwitch", "swipe 300 400 1000 400", "wait 2",
-                "show \"Main Camera\"", "show Ball"));
+                "show \"Main Camera\"", "show Ball", "tap UI OnButtonPause", "wait 1", "tap dialogPause OnButtonRestart", "wait 3",
+                "swipe 300 400 1000 400", "wait 2", "show \"Main Camera\"", "show Ball"));
             Assert.Contains("Checkpoint  1 active", play);
             Assert.Contains("error: no object CP  1", play);
             Assert.Contains("BulletBallSpawner/BulletBall(Clone) active", play);
@@ -69,7 +70,10 @@ public class LevelPartsTests
             Assert.Contains("error: no object BulletBallSpawner2/spawner", play);
             Assert.Contains("error: no object CameraView", play);
             // The camera-view trigger set the camera to follow: it turns after the ball rolling sideways.
-            Assert.True(X(play, "Ball") - X(play, "Main Camera") > 1);
+            string beforeRestart = play.Substring(0, play.IndexOf("> tap UI OnButtonPause"));
+            Assert.True(X(beforeRestart, "Ball") - X(beforeRestart, "Main Camera") > 1);
+            // A restart spawns at the level start with the camera back in its default mode: it stays behind the ball.
+            Assert.True(X(play, "Ball") - X(play, "Main Camera") < 1);
         }
     }
 
