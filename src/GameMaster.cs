@@ -29,5 +29,6 @@ public class GameMaster : MonoBehaviour
         UserInterface.GetInstance().Init();
         Globals.appState = AppState.menu;
         UserInterface.GetInstance().DoAfterLoadingFinished();
+        Audio.StartMusic(MusicMode.menu, 2f);
     }
 }

@@ -171,7 +171,7 @@ static class Commands
 		}
 	}
 
-	// The object's state and the texts and sprites under it, inactive ones marked.
+	// The object's state, the texts and sprites under it (inactive ones marked) and the clips it plays.
 	static void Show(string name)
 	{
 		GameObject go = Need(name);
@@ -190,5 +190,8 @@ static class Commands
 				path = p.name + "/" + path;
 			Console.WriteLine("  " + path + (g.gameObject.activeInHierarchy ? "" : " (inactive)") + ": " + (text != null ? text.text : "[" + image.sprite.name + "]"));
 		}
+		foreach (AudioSource source in go.GetComponents<AudioSource>())
+			if (source.isPlaying && source.clip != null)
+				Console.WriteLine("  playing: " + source.clip.name);
 	}
 }

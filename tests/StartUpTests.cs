@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class StartUpTests
@@ -39,13 +40,17 @@ public class StartUpTests
     {
         using (var game = new GameRun())
         {
-            string first = game.Play("wait 1", "tap UI OnButtonSound buttonSound", "tap UI OnButtonMusic buttonMusic", "show buttonSound", "show buttonMusic");
+            string first = game.Play("wait 1", "show Audio", "tap UI OnButtonSound buttonSound", "tap UI OnButtonMusic buttonMusic",
+                "show buttonSound", "show buttonMusic", "show Audio");
             Assert.Contains("icon: [spriteSoundOff]", first);
             Assert.Contains("icon: [spriteMusicOff]", first);
+            // The menu music plays from launch until the music button turns it off.
+            Assert.Single(Regex.Matches(first, "playing: musicMenu"));
 
-            string second = game.Play("wait 1", "show buttonSound", "tap UI OnButtonMusic buttonMusic", "show buttonMusic");
+            string second = game.Play("wait 1", "show buttonSound", "tap UI OnButtonMusic buttonMusic", "show buttonMusic", "show Audio");
             Assert.Contains("icon: [spriteSoundOff]", second);
             Assert.Contains("icon: [spriteMusicOn]", second);
+            Assert.Contains("playing: musicMenu", second);
         }
     }
 }
