@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -140,7 +141,9 @@ public class EconomyRuleTests
         Assert.Equal(1, failures);
         Assert.Empty(granted);
 
-        GoogleIAB.SetTestPurchase("gyrosphere_wildcards_pack_2");
+        var productIds = (Dictionary<IAPManager.ProductType, string>)typeof(IAPManager)
+            .GetField("productIds", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(store);
+        GoogleIAB.SetTestPurchase(productIds[IAPManager.ProductType.WildcardsPack2]);
         store.Purchase(IAPManager.ProductType.WildcardsPack2);
         EngineLoop.Frame();
         Assert.Empty(granted);                               // paid, not yet consumed

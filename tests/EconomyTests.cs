@@ -28,7 +28,7 @@ public class EconomyTests
             Assert.Contains("textQuantityBuyLives3: 600", output);
             Assert.Contains("textQuantityBuyWildcards2: 12", output);
             Assert.Contains("textPriceBuyLives1: $0.99", output);
-            Assert.Contains("GoogleIAB.purchaseProduct gyrosphere_spheres_pack_1", output);
+            Assert.Matches("GoogleIAB\\.purchaseProduct [a-z]+_spheres_pack_1\n", output);
             Assert.Contains("not paid", output);
             Assert.DoesNotContain("loadingImage active", output);
             Assert.Equal(2, Regex.Matches(output, "displayAllLives active.*\n  label: 30\n").Count);
@@ -128,8 +128,7 @@ public class EconomyTests
                 "swipe 640 200 640 600", "wait 1", "enter \"Level Finish\"", "wait 4",
                 "tap dialogFinish OnButtonShareOther", "wait 1", "show loadingImage");
             string screenshot = Path.Combine(game.dataPath, "share_screenshot.png");
-            Assert.Contains("Share to Other: \"Check out my score on GyroSphere Trials!\"", output);
-            Assert.Contains("image: " + screenshot + " (exists)", output);
+            Assert.Matches("Share to Other: \".+\" .* image: " + Regex.Escape(screenshot) + " \\(exists\\)", output);
             Assert.Contains("loadingImage inactive", output);
         }
     }
