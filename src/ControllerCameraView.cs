@@ -38,15 +38,16 @@ public class ControllerCameraView : ControllerGeneric {
 		cameraVT.cameraViewType = viewType;
 		
 		// Removes the cube's visuals so the trigger is invisible in the game.
-		Destroy(cube.GetComponent<MeshRenderer>());
-		Destroy(cube.GetComponent<MeshFilter>());
-		
 		if(Application.isPlaying)
 		{
+			Destroy(cube.GetComponent<MeshRenderer>());
+			Destroy(cube.GetComponent<MeshFilter>());
 			Destroy(gameObject);
 		}
 		else
 		{
+			DestroyImmediate(cube.GetComponent<MeshRenderer>());
+			DestroyImmediate(cube.GetComponent<MeshFilter>());
 			DestroyImmediate(gameObject);
 		}
 	}

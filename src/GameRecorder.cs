@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Records the ball state every physics step into an XML document and saves it to
@@ -29,7 +30,7 @@ public class GameRecorder : MonoBehaviour
 	}
 
 	void OnDisable(){
-		isRecording = false;
+		StopRecording();
 	}
 
 	void Init(){
@@ -72,7 +73,7 @@ public class GameRecorder : MonoBehaviour
 					CreateAttribute(xmlDocument,nodeTouch,"f", tempTouchStartFrame.ToString());
 					CreateAttribute(xmlDocument,nodeTouch,"posS",Utils.Vector3ToString(touchStartRelative,5));
 					CreateAttribute(xmlDocument,nodeTouch,"posE",Utils.Vector3ToString(tempTouchEnd,5));
-					CreateAttribute(xmlDocument,nodeTouch,"dur", Utils.RoundFloat(touchDuration,5).ToString("F5"));
+					CreateAttribute(xmlDocument,nodeTouch,"dur", Utils.RoundFloat(touchDuration,5).ToString("F5", CultureInfo.InvariantCulture));
 					rootNodeTouchData.AppendChild(nodeTouch);
 				}
 			}

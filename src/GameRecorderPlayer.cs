@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Loads a recorded run and replays it on the ball one frame per physics step, showing swipe hints
@@ -85,7 +86,7 @@ public class GameRecorderPlayer : MonoBehaviour {
 			if (haveTouches){
 				// The hint is shown 4 steps before the recorded swipe frame, so it is on screen
 				// before the ball reacts.
-				if (recordFrame+4 == recordTouchFrames[currentStepTouches]){
+				if (recordFrame+4 >= recordTouchFrames[currentStepTouches]){
 					Vector3 pStart = recordTouchStarts[currentStepTouches];
 					Vector3 pEnd = recordTouchEnds[currentStepTouches];
 					float pDuration = recordTouchDurations[currentStepTouches];
@@ -200,7 +201,7 @@ public class GameRecorderPlayer : MonoBehaviour {
 						int f = 		int.Parse(nodeData.Attributes["f"].Value);
 						Vector3 pStart =Utils.StringToVector3(nodeData.Attributes["posS"].Value);
 						Vector3 pEnd = 	Utils.StringToVector3(nodeData.Attributes["posE"].Value);
-						float dur = 	float.Parse(nodeData.Attributes["dur"].Value);
+						float dur = 	float.Parse(nodeData.Attributes["dur"].Value, CultureInfo.InvariantCulture);
 
 						recordTouchFrames.Add(f);
 						recordTouchStarts.Add(pStart);

@@ -54,14 +54,17 @@ public class TutorialInterface : MonoBehaviour {
 		instance.recordControl.ShowControls(showControls);
 	}
 
-	/// <summary>
-	/// Unlike the others, this uses the instance with no null check.
-	/// </summary>
 	public static void Play() {
+		if(instance == null) {
+			return;
+		}
 		instance.recordControl.PlayFromResources();
 	}
 
 	public static void StopAll() {
+		if(instance == null) {
+			return;
+		}
 		instance.recordControl.StopAll();
 	}
 

@@ -7,6 +7,8 @@ using System.Text.Json.Nodes;
 public class GameRun : IDisposable
 {
     public readonly string dataPath = Path.Combine(Path.GetTempPath(), "ballgame-test-" + Guid.NewGuid().ToString("N"));
+    // The device's locale for the next runs, such as "fr_FR.UTF-8" (comma decimals); null keeps this machine's.
+    public string culture;
 
     public string Play(params string[] commands)
     {
@@ -19,6 +21,8 @@ public class GameRun : IDisposable
         info.RedirectStandardInput = true;
         info.RedirectStandardOutput = true;
         info.UseShellExecute = false;
+        if (culture != null)
+            info.Environment["LC_ALL"] = culture;
         using (var process = Process.Start(info))
         {
             var output = process.StandardOutput.ReadToEndAsync();

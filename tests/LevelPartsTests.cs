@@ -37,6 +37,11 @@ public class LevelPartsTests
             Assert.Contains("Ball active at 0 0.54 -10", play);
             Assert.Matches("Ball active at 0 0.54 -[98]\\.", play);
             Assert.Contains("hand inactive at 640 600", play);
+
+            // The same recording replays on a device whose locale uses comma decimals.
+            game.culture = "fr_FR.UTF-8";
+            string replay = game.Play(InLevel1("tap gameRecorderPlayer Play", "wait 0.5", "show Ball"));
+            Assert.Matches("Ball active at 0 0.54 -[98]\\.", replay);
         }
     }
 
@@ -114,14 +119,16 @@ public class LevelPartsTests
     {
         using (var game = new GameRun())
         {
-            string first = game.Play("wait 1", "gui +", "gui \"applyTorque False\"");
+            string first = game.Play("wait 1", "gui +", "gui \"applyTorque False\"", "gui \"applyGesturePower False\"");
             Assert.Contains("ballMass\n  -\n  +\n  5.50", first);
             Assert.Contains("applyTorque True", first);
 
-            // Start sets the ball mass anew; the toggles are read back.
+            // Start sets the ball mass anew; the toggles are read back, each from its own key.
             string second = game.Play("wait 1", "gui");
             Assert.Contains("ballMass\n  -\n  +\n  5.00", second);
             Assert.Contains("applyTorque True", second);
+            Assert.Contains("applyForce True", second);
+            Assert.Contains("applyGesturePower True", second);
         }
     }
 
