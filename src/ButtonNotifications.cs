@@ -104,8 +104,11 @@ public class ButtonNotifications : GenericDialog {
 			tweenMove.Kill();
 			tweenMove = null;
 		}
-		// Cleared at once so no notification change refreshes the badge while it slides away.
+		// Cleared at once so no notification change or pending refresh shows the badge while it
+		// slides away.
 		isActive = false;
+		StopAllCoroutines();
+		badgeRefreshing = false;
 
 		tweenMove = rectTransform.DOAnchorPos(new Vector2(-180f, -255f), 0.1f).SetEase(Ease.InQuad).SetAutoKill(true);
 	}

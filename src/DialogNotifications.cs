@@ -246,6 +246,7 @@ public class DialogNotifications : GenericDialog
             Economy.RefreshActiveNotifications();
 
             isBusy = false;
+            UserInterface.GetInstance().SyncDisplays(true);
         }
     }
 

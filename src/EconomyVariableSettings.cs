@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 using System;
+using System.Globalization;
 using Prime31;
 using UnityEngine;
 
@@ -158,16 +159,16 @@ public class EconomyVariableSettings
             // nothing in this method catches it.
             int key = int.Parse(pair.Key);
             var objList = pair.Value as List<object>;
-            var list = new List<float>();
-            foreach (object obj in objList)
-            {
-                list.Add(float.Parse(obj.ToString()));
-            }
-            if (list == null)
+            if (objList == null)
             {
                 if (log)
                     Debug.Log("no level times for " + key);
                 return false;
+            }
+            var list = new List<float>();
+            foreach (object obj in objList)
+            {
+                list.Add(float.Parse(obj.ToString()));
             }
             levelTimes[key] = list;
         }
@@ -331,8 +332,7 @@ public class EconomyVariableSettings
         var encoded = UserPrefs.getString(key, string.Empty);
 
         // Init
-        if (levelTimes == null)
-            levelTimes = new Dictionary<int, List<float>>();
+        levelTimes = new Dictionary<int, List<float>>();
 
         var levelsCount = Globals.levelsCount;
         var timesCount = EconomySettings.timesCountForEachLevel;
@@ -373,7 +373,7 @@ public class EconomyVariableSettings
                     var times = varyingLevelSettings[1].Split(',');
                     for (int timeNo=0; timeNo<times.Length; timeNo++)
                     {
-                        timesForThisLevel.Add(float.Parse(times[timeNo]));
+                        timesForThisLevel.Add(float.Parse(times[timeNo], CultureInfo.InvariantCulture));
                     }
 
                     // Add throws if the string holds the same level number twice.
@@ -578,8 +578,7 @@ public class EconomyVariableSettings
             var times = levelTimesPair.Value;
             for (int i=0; i<times.Count; i++)
             {
-                // float.ToString follows the current culture.
-                sb.Append(times[i].ToString());
+                sb.Append(times[i].ToString(CultureInfo.InvariantCulture));
                 sb.Append(",");
             }
             sb.Length--; // remove last comma
@@ -687,7 +686,7 @@ public class EconomyVariableSettings
         {
             for (int timeIndex = 0; timeIndex < timesCount; timeIndex++)
             {
-                key = prefix + datePPKey + levelNo.ToString() + "_" + timeIndex.ToString();
+                key = prefix + levelTimesPPKey + levelNo.ToString() + "_" + timeIndex.ToString();
                 UserPrefs.DeleteKey(key);
             }
         }
@@ -714,6 +713,8 @@ public class EconomyVariableSettings
                 key = prefix + adLocationsPPKey + pair.Key.ToString() + adLocationEnabledPPKey;
                 UserPrefs.DeleteKey(key);
                 key = prefix + adLocationsPPKey + pair.Key.ToString() + adLocationCooldownPPKey;
+                UserPrefs.DeleteKey(key);
+                key = prefix + adLocationsPPKey + pair.Key.ToString() + adLocationDelayPPKey;
                 UserPrefs.DeleteKey(key);
                 key = prefix + adLocationsPPKey + pair.Key.ToString() + adLocationTypePPKey;
                 UserPrefs.DeleteKey(key);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class NotificationsManager
@@ -339,8 +340,7 @@ public class NotificationsManager
 		}
 
 		/// <summary>
-		/// Field order must match Decode. lastCompleted uses the culture-dependent
-		/// DateTime.ToString, so a saved string may not parse back under a different culture.
+		/// Field order must match Decode.
 		/// </summary>
 		public string Encode()
 		{		
@@ -367,7 +367,7 @@ public class NotificationsManager
             bodyString.Append(dailyCount.ToString());
             bodyString.Append(valueSeparator);
 
-            bodyString.Append(lastCompleted.ToString());
+            bodyString.Append(lastCompleted.ToString(CultureInfo.InvariantCulture));
             bodyString.Append(valueSeparator);
 
             bodyString.Append(everAvailable.ToString());
@@ -503,7 +503,7 @@ public class NotificationsManager
 
             if (i < values.Length)
             {
-                if (!DateTime.TryParse(values[i], out lastCompleted))
+                if (!DateTime.TryParse(values[i], CultureInfo.InvariantCulture, DateTimeStyles.None, out lastCompleted))
                 {
                     Debug.Log("Notification->Decode : could not decode lastCompleted");
                     return false;

@@ -107,6 +107,7 @@ public class EconomyRuleTests
         Assert.Null(EconomyVariableSettings.LoadFromJson("t_", json.Replace("PlayerDeath", "Nowhere")));
         Assert.Null(EconomyVariableSettings.LoadFromJson("t_", json.Replace("false", "\"no\"")));
         Assert.Null(EconomyVariableSettings.LoadFromJson("t_", json.Replace(",\"livesForRecord\":8", "")));
+        Assert.Null(EconomyVariableSettings.LoadFromJson("t_", json.Replace("[50,40,30,20,10]", "50")));
 
         DateTime shown = new DateTime(2016, 5, 1, 0, 0, 0, DateTimeKind.Utc);
         var saved = new EconomyVariableSettings("t_");

@@ -115,6 +115,14 @@ public class EconomyTests
             Assert.StartsWith("1;36,29,24,21,18|", (string)prefs["strings"]["settings_levelTimes_"]);
 
             Assert.Contains("dialogDataUpdated inactive", game.Play("wait 2", "show dialogDataUpdated"));
+
+            // Saved times with fractions load and save alike on a device whose locale uses comma decimals.
+            game.Pref("strings", "settings_levelTimes_", "1;36,29,24,21,18.5");
+            game.culture = "fr_FR.UTF-8";
+            output = game.Play("wait 2", playLevel1, "wait 1", "show dialogPlayPoints");
+            Assert.Contains("nextTimeMinSec: 00:18.\n  nextTimeHundreds: 50", output);
+            prefs = JsonNode.Parse(File.ReadAllText(Path.Combine(game.dataPath, "playerprefs.json")));
+            Assert.StartsWith("1;36,29,24,21,18.5|", (string)prefs["strings"]["settings_levelTimes_"]);
         }
     }
 
