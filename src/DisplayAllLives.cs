@@ -200,9 +200,9 @@ public class DisplayAllLives : GenericDialog
 		// count.
 		int				initialDisplayValue	= value;								// Value might be changed (synced) unexpected.
 
-		// With 5 lives and an interval of 0.07, the duration is 0.28 s; for 1 or 0 it is 0 or
-		// negative, so the tween jumps straight to the end.
-		float			animationDuration	= Mathf.Clamp(howMany, 0, 10) * animationInterval - animationInterval;
+		// With 5 lives and an interval of 0.07, the duration is 0.28 s; for 1 or fewer it is 0, so
+		// the tween jumps straight to the end.
+		float			animationDuration	= Mathf.Clamp(howMany, 1, 10) * animationInterval - animationInterval;
 
 		sequence.Append(DOTween.To(UpdateValue, initialDisplayValue, initialDisplayValue + howMany, animationDuration));
 		// Guarantees the exact final value after the float tween and rounding.
@@ -231,12 +231,12 @@ public class DisplayAllLives : GenericDialog
 
 		// Uses the same formula as the tween, so callers can wait for it: 5 lives with flow gives
 		// 0.28 + 0.4 + 0.2 = 0.88 s.
-		return																			GetAddAnimationDuration(howMany, hasFlowAnimation, includeMoveDuration);
+		return																			GetAddAnimationDuration(howMany, hasFlowAnimation, includeMoveDuration) + (syncAfter ? 0.05f : 0f);
 	}
 
 	public float GetAddAnimationDuration(int howMany, bool includeInitialDelay = true, bool includeMoveDuration = true)
 	{
-		float	 duration			= Mathf.Clamp(howMany, 0, 10) * animationInterval - animationInterval;
+		float	 duration			= Mathf.Clamp(howMany, 1, 10) * animationInterval - animationInterval;
 
 		if (includeInitialDelay)
 			duration				+= animationInitialDelay;

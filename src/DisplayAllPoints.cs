@@ -120,8 +120,8 @@ public class DisplayAllPoints : GenericDialog
 		int				initialDisplayValue	= value;								// Value might be changed (synced) unexpected.
 
 		// With 10 or more points, the duration caps at 9 × 0.07 = 0.63 s, however large the amount
-		// is.
-		float			animationDuration	= Mathf.Clamp(howMany, 0, 10) * animationInterval - animationInterval;
+		// is; 1 point or fewer jumps straight to the end.
+		float			animationDuration	= Mathf.Clamp(howMany, 1, 10) * animationInterval - animationInterval;
 
 		sequence.Append(DOTween.To(UpdateValue, initialDisplayValue, initialDisplayValue + howMany, animationDuration));
 		sequence.AppendCallback(() =>
@@ -149,6 +149,8 @@ public class DisplayAllPoints : GenericDialog
 			animationTotalDuration				+= animationInitialDelay;
 		if (includeMoveDuration)
 			animationTotalDuration				+= animationMoveDuration;
+		if (syncAfter)
+			animationTotalDuration				+= 0.05f;
 
 		return																		animationTotalDuration;
 	}

@@ -19,8 +19,8 @@ public class FadeToBlack : MonoBehaviour
     Renderer renderer;
 
     /// <summary>
-    /// Looks for an object named "FadeToBlack"; a newly created quad has no FadeToBlack component,
-    /// so the result can still be null.
+    /// Looks for an object named "FadeToBlack", creating a quad of that name when there is none; the
+    /// quad has no FadeToBlack component, so the result can still be null.
     /// </summary>
     public static FadeToBlack GetInstance()
     {
@@ -31,6 +31,7 @@ public class FadeToBlack : MonoBehaviour
             if (parentObject == null)
             {
                 parentObject = GameObject.CreatePrimitive(PrimitiveType.Quad);
+                parentObject.name = "FadeToBlack";
             }
 
             instance = parentObject.GetComponent<FadeToBlack>(); // We don't care if null
@@ -49,8 +50,8 @@ public class FadeToBlack : MonoBehaviour
 
     public void FadeIn(float duration, Ease ease = Ease.Linear)
     {
-        // Already fully black; no tween starts, and a running fade-out is left going.
-        if (alpha == 1f)
+        // Already fully black with no fade running; no tween starts.
+        if (alpha == 1f && tweenAlpha == null)
         {
             return;
         }
@@ -70,7 +71,7 @@ public class FadeToBlack : MonoBehaviour
 
     public void FadeOut(float duration, Ease ease = Ease.Linear)
     {
-        if (alpha == 0f)
+        if (alpha == 0f && tweenAlpha == null)
         {
             return;
         } 

@@ -90,8 +90,11 @@ public class ScrollRectController : MonoBehaviour {
 		
 		float childPosition = childRect.localPosition.x+childWidth*(0.5f-childRect.pivot.x);
 		
-		// Maps the child's centre to a 0..1 position so it sits mid-view; the divisor is zero when
-		// the content is no wider than the view.
+		// Maps the child's centre to a 0..1 position so it sits mid-view; content no wider than the
+		// view has nothing to scroll.
+		if(contentWidth*scale <= width) {
+			return 0;
+		}
 		float to = (childPosition*scale-width/2f)/(contentWidth*scale-width);
 
 		if(closestVisible) {

@@ -42,7 +42,8 @@ public class ShareScreenshot : MonoBehaviour {
 	}
 
 	void OnDestroy() {
-		instance = null;
+		if (instance == this)
+			instance = null;
 	}
 
 	//public static method
@@ -116,6 +117,7 @@ public class ShareScreenshot : MonoBehaviour {
 		cam.enabled = false;
 
 		File.WriteAllBytes(fullPath, tex.EncodeToPNG());
+		Destroy(tex);
 		tex = null;
 	}
 
@@ -160,12 +162,12 @@ public class ShareScreenshot : MonoBehaviour {
 		RenderTexture.ReleaseTemporary(tempRT);
 		RenderTexture.active = activeRenderTexture;
 		
-		hasScreenshot = true;
 		cam.enabled = false;
-		// The PNG is written one frame after rendering; hasScreenshot is already true before the
-		// file exists.
+		// The PNG is written one frame after rendering; hasScreenshot is set once the file exists.
 		yield return true;
 		File.WriteAllBytes(fullPath, tex.EncodeToPNG());
+		hasScreenshot = true;
+		Destroy(tex);
 		tex = null;
 	}
 	

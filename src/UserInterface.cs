@@ -710,6 +710,7 @@ public class UserInterface : MonoBehaviour {
     // A zero duration sets alpha at once; the image is disabled at alpha 0 so it stops blocking
     // raycasts.
     if (duration == 0) {
+      StopFadeBlackScreen();
       Color color = blackScreen.color;
       color.a = alpha;
       blackScreen.color = color;
