@@ -168,16 +168,13 @@ public class AdManager
             return false;
         }
 
-        DateTime toCompleteCooldownDate   = DateTime.UtcNow;
-        int cooldownCmp = -1;    //  -1 is lower, 0 is equal, 1 bigger  
+        // -1 is lower, 0 is equal, 1 bigger
         // The cooldown uses the caller's lastTimeShown, not the stored lastDateShown. Example:
         // shown at 12:00:00 with a cooldown of 480 means allowed from 12:08:00. Equal times count
         // as elapsed.
-        cooldownCmp = toCompleteCooldownDate.CompareTo (lastTimeShown.AddSeconds (adLocations[adLocationName].cooldown));
+        int cooldownCmp = DateTime.UtcNow.CompareTo (lastTimeShown.AddSeconds (adLocations[adLocationName].cooldown));
 
-        DateTime toCompleteAppFocusDelayDate = DateTime.UtcNow;
-        int appFocusDelayTimeCmp = -1;     //  -1 is lower, 0 is equal, 1 bigger 
-        appFocusDelayTimeCmp = toCompleteAppFocusDelayDate.CompareTo (timeAppReceivedFocus.AddSeconds (adLocations [adLocationName].appFocusDelay));
+        int appFocusDelayTimeCmp = DateTime.UtcNow.CompareTo (timeAppReceivedFocus.AddSeconds (adLocations [adLocationName].appFocusDelay));
 
         // Both waits must have passed; either one alone blocks the ad.
         return (cooldownCmp >= 0 && appFocusDelayTimeCmp >= 0);
@@ -291,8 +288,7 @@ public class AdManager
 
     public void ShowRewardedAd()
     {
-        bool available = CanShowRewardedAd();
-        if (available)
+        if (CanShowRewardedAd())
         {
             Heyzap.HZIncentivizedAd.Show();
         }

@@ -229,7 +229,7 @@ public class CustomAnalytics
                     {
                         if (value > roundingValues[index].x && value < roundingValues[index + 1].x)
                         {   // we found where the value should be, so round it there
-                            divisionValue = (float)value - roundingValues[index + 1].x;
+                            divisionValue = value - roundingValues[index + 1].x;
                             divisionValue /= roundingValues[index + 1].y;
 
                             roundedValue = roundingValues[index + 1].x + Mathf.RoundToInt(divisionValue) * roundingValues[index + 1].y;

@@ -158,9 +158,9 @@ public class DialogNotifications : GenericDialog
             // A split into hours, minutes and seconds; for example 3725 seconds gives 01:02:05.
             // Hours are not capped at 24.
             int secondsLeft = Economy.GetNotificationRemainingSeconds(NotificationsManager.NotificationName.DailyReward);
-            int hours = (int)(secondsLeft / 3600);
-            int minutes = (int)((secondsLeft - hours * 3600) / 60);
-            int seconds = (int)((secondsLeft - hours * 3600 - minutes * 60) % 60);
+            int hours = secondsLeft / 3600;
+            int minutes = (secondsLeft - hours * 3600) / 60;
+            int seconds = (secondsLeft - hours * 3600 - minutes * 60) % 60;
 
             notificationLives.labelDescription.text = hours.ToString("00") + ":" + minutes.ToString("00") + ":" + seconds.ToString("00");
 

@@ -133,8 +133,8 @@ public class EconomyVariableSettings
                 Debug.Log("Could not load "+ levelTimesPPKey);
             return false;
         }
-        var temp = jsonData[levelTimesPPKey];
-        var jsonLevelTimes = temp as Dictionary<string, object>;
+        var sectionValue = jsonData[levelTimesPPKey];
+        var jsonLevelTimes = sectionValue as Dictionary<string, object>;
         if (jsonLevelTimes == null)
         {
             if (log)
@@ -181,10 +181,10 @@ public class EconomyVariableSettings
                 Debug.Log("Could not load " + adLocationsPPKey);
             return false;
         }
-        temp = jsonData[adLocationsPPKey];
+        sectionValue = jsonData[adLocationsPPKey];
         // Ad locations parsed from JSON carry a default lastDateShown. Overwrite keeps the locally
         // stored date for locations that already exist.
-        if (!TryParseAdLocations(temp, out adLocations, log))
+        if (!TryParseAdLocations(sectionValue, out adLocations, log))
         {
             if (log)
                 Debug.Log("Could not parse " + adLocationsPPKey);
@@ -199,8 +199,8 @@ public class EconomyVariableSettings
                 Debug.Log("Could not load " + notificationsPPKey);
             return false;
         }
-        temp = jsonData[notificationsPPKey];
-        if (!TryParseNotifications(temp, out notifications, log))
+        sectionValue = jsonData[notificationsPPKey];
+        if (!TryParseNotifications(sectionValue, out notifications, log))
         {
             if (log)
                 Debug.Log("Could not parse " + notificationsPPKey);
@@ -215,10 +215,10 @@ public class EconomyVariableSettings
                 Debug.Log("Could not load " + livesForRecordJSONKey);
             return false;
         }
-        temp = jsonData[livesForRecordJSONKey];
+        sectionValue = jsonData[livesForRecordJSONKey];
         // ToString then TryParse accepts the value whether the decoder returned a number or a
         // numeric string.
-        if (!int.TryParse(temp.ToString(), out livesForRecord))
+        if (!int.TryParse(sectionValue.ToString(), out livesForRecord))
         {
             if (log)
                 Debug.Log("Could not parse " + livesForRecordJSONKey);
@@ -338,7 +338,7 @@ public class EconomyVariableSettings
         var timesCount = EconomySettings.timesCountForEachLevel;
 
         // Default
-        if (encoded == null || encoded == string.Empty || encoded == String.Empty)
+        if (encoded == null || encoded == string.Empty)
         {
             List<float> timesForThisLevel;
             for (int levelNo=0; levelNo < levelsCount; levelNo++)
@@ -488,7 +488,7 @@ public class EconomyVariableSettings
 
             // True means the defaults must be used. It is cleared only after a saved entry decodes
             // successfully.
-            bool keyExists = true;
+            bool useDefaults = true;
 
             key = prefix + notificationsPPKey + name.ToString();
             if (UserPrefs.HasKey(key))
@@ -499,12 +499,12 @@ public class EconomyVariableSettings
                 else
                     Debug.Log("LoadNotifications: notification already exists for key: " + key);
                 if (notifications[name].Decode(json))
-                    keyExists = false;
+                    useDefaults = false;
                 else
                     Debug.Log("LoadNotifications: notification decoding failed for key: " + key);
             }
 
-            if (keyExists)
+            if (useDefaults)
             {
                 if (!notifications.ContainsKey(name))
                     notifications.Add(name, NotificationsManager.defaultNotifications[name]);
@@ -794,20 +794,20 @@ public class EconomyVariableSettings
                     adLocations = null;
                     return false;
                 }
-                var temp = (string)dict[adLocationsNamePPKey];
+                var nameText = (string)dict[adLocationsNamePPKey];
                 var name = AdManager.AdLocationName.None;
                 // Only BackToMenu, PlayerDeath and LevelReset are accepted. Any other name fails
                 // the whole parse.
-                if (temp == AdManager.AdLocationName.BackToMenu.ToString())
+                if (nameText == AdManager.AdLocationName.BackToMenu.ToString())
                     name = AdManager.AdLocationName.BackToMenu;
-                else if (temp == AdManager.AdLocationName.PlayerDeath.ToString())
+                else if (nameText == AdManager.AdLocationName.PlayerDeath.ToString())
                     name = AdManager.AdLocationName.PlayerDeath;
-                else if (temp == AdManager.AdLocationName.LevelReset.ToString())
+                else if (nameText == AdManager.AdLocationName.LevelReset.ToString())
                     name = AdManager.AdLocationName.LevelReset;
                 if (name == AdManager.AdLocationName.None)
                 {
                     if (log)
-                        Debug.Log(temp + " is not a valid ad location name");
+                        Debug.Log(nameText + " is not a valid ad location name");
                     adLocations = null;
                     return false;
                 }
@@ -844,8 +844,7 @@ public class EconomyVariableSettings
                     adLocations = null;
                     return false;
                 }
-                int t = int.Parse(dict[adLocationTypePPKey].ToString());
-                var type = (AdManager.InterstitialAdType) t;
+                var type = (AdManager.InterstitialAdType)int.Parse(dict[adLocationTypePPKey].ToString());
 
                 if (!adLocations.ContainsKey(name))
                     adLocations.Add(name, new AdManager.AdLocation(enabled, cooldown, appFocusDelay, type, new DateTime()));
@@ -915,13 +914,13 @@ public class EconomyVariableSettings
                     notifications = null;
                     return false;
                 }
-                var temp = (string)dict[notificationsNameJSONKey];
+                var nameText = (string)dict[notificationsNameJSONKey];
                 var name = NotificationsManager.NotificationName.None;
                 // Matches the name against every enum member, so new notification names need no
                 // change here.
                 foreach (NotificationsManager.NotificationName n in Enum.GetValues(typeof(NotificationsManager.NotificationName)))
                 {
-                    if (temp == n.ToString())
+                    if (nameText == n.ToString())
                     {
                         name = n;
                         break;
@@ -930,7 +929,7 @@ public class EconomyVariableSettings
                 if (name == NotificationsManager.NotificationName.None)
                 {
                     if (log)
-                        Debug.Log(temp + " is not a valid notification name");
+                        Debug.Log(nameText + " is not a valid notification name");
                     notifications = null;
                     return false;
                 }
@@ -980,12 +979,12 @@ public class EconomyVariableSettings
                     notifications = null;
                     return false;
                 }
-                int dailyReward = int.Parse(dict[notificationsRewardJSONKey].ToString());
+                int reward = int.Parse(dict[notificationsRewardJSONKey].ToString());
 
                 if (!notifications.ContainsKey(name))
-                    notifications.Add(name, new NotificationsManager.Notification(name, cooldowns, dailyLimit, dailyReward, 0, 0));
+                    notifications.Add(name, new NotificationsManager.Notification(name, cooldowns, dailyLimit, reward, 0, 0));
                 else
-                    notifications[name] = new NotificationsManager.Notification(name, cooldowns, dailyLimit, dailyReward, 0, 0);
+                    notifications[name] = new NotificationsManager.Notification(name, cooldowns, dailyLimit, reward, 0, 0);
 
                 count++;
             }

@@ -52,8 +52,8 @@ public class NotificationsManager
 		{
 			notifications = new Dictionary<NotificationName, Notification>();
 
-			foreach (KeyValuePair<NotificationName, Notification> a in settings.notifications)
-				notifications.Add(a.Key, a.Value);
+			foreach (KeyValuePair<NotificationName, Notification> pair in settings.notifications)
+				notifications.Add(pair.Key, pair.Value);
 		}
 	}
 
@@ -159,9 +159,7 @@ public class NotificationsManager
         {
             // A lastCompleted later than now means the device clock was moved back. The timestamp
             // is reset to now, so the current cooldown starts again from this moment.
-            int result = DateTime.UtcNow.CompareTo(kv.Value.lastCompleted);
-
-            if (result < 0)
+            if (DateTime.UtcNow.CompareTo(kv.Value.lastCompleted) < 0)
             {
                 output = true;
                 kv.Value.available = false;
@@ -389,7 +387,7 @@ public class NotificationsManager
 
 		public bool Decode(string encoded)
 		{	
-			if (encoded == null || encoded == string.Empty || encoded == string.Empty )
+			if (encoded == null || encoded == string.Empty)
 			{
                 Debug.Log("Notification->Decode : encoded is empty");
 				return false;
@@ -637,9 +635,7 @@ public class NotificationsManager
             // With an empty cooldown list, only the daily limit applies.
             if(cooldowns.Count > 0)
             {
-                int result;
-                result = DateTime.UtcNow.CompareTo(lastCompleted.Add(GetCooldown()));
-                if (result < 0)
+                if (DateTime.UtcNow.CompareTo(lastCompleted.Add(GetCooldown())) < 0)
                     return false;
             }
 
