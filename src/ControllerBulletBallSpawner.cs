@@ -101,7 +101,7 @@ public class ControllerBulletBallSpawner : ControllerGeneric
 		Vector3 bulletStart = transform.position;
 		Vector3 bulletEnd = transform.position + transform.forward * bulletRange;
 		
-		GameObject ball = (GameObject)GameObject.Instantiate(bulletBall);
+		GameObject ball = GameObject.Instantiate(bulletBall);
 		ball.transform.parent = transform; 
 		
 		BulletBall ballScript = ball.GetComponent<BulletBall>();
@@ -148,17 +148,17 @@ public class ControllerBulletBallSpawner : ControllerGeneric
 		base.CopyFromRemoteControl (rc);
 		CopyParentingFromRemoteControl(rc);
 		
-		ControllerBulletBallSpawner newController = rc.controller.GetComponent<ControllerBulletBallSpawner>();
+		ControllerBulletBallSpawner sourceController = rc.controller.GetComponent<ControllerBulletBallSpawner>();
 		
-		bulletSpeed = newController.bulletSpeed;
-		delay = newController.delay;
-		interval = newController.interval;
-		intervalVariation = newController.intervalVariation;
+		bulletSpeed = sourceController.bulletSpeed;
+		delay = sourceController.delay;
+		interval = sourceController.interval;
+		intervalVariation = sourceController.intervalVariation;
 		
-		PresetsBulletBallSpawner spawnpoint = remoteControl.gameObject.GetComponent<PresetsBulletBallSpawner>();
-		spawnpoint.bulletSpeed = newController.bulletSpeed;
-		spawnpoint.delay = newController.delay;
-		spawnpoint.interval = newController.interval;
-		spawnpoint.intervalVariation = newController.intervalVariation;
+		PresetsBulletBallSpawner preset = remoteControl.gameObject.GetComponent<PresetsBulletBallSpawner>();
+		preset.bulletSpeed = sourceController.bulletSpeed;
+		preset.delay = sourceController.delay;
+		preset.interval = sourceController.interval;
+		preset.intervalVariation = sourceController.intervalVariation;
 	}
 }

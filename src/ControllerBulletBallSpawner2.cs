@@ -37,17 +37,17 @@ public class ControllerBulletBallSpawner2 : ControllerGeneric {
 		startPortal.transform.parent = transform;
 		endPortal.transform.parent = transform;
 		
-		BulletBallSpawner2 spawnner = gameObject.AddComponent<BulletBallSpawner2>();
-		spawnner.bulletBall = bulletBall;
-		spawnner.bulletSpeed = bulletSpeed;
-		spawnner.bulletRange = bulletRange;
-		spawnner.delay = delay;
-		spawnner.interval = interval;
-		spawnner.intervalVariation = intervalVariation;
+		BulletBallSpawner2 bulletSpawner = gameObject.AddComponent<BulletBallSpawner2>();
+		bulletSpawner.bulletBall = bulletBall;
+		bulletSpawner.bulletSpeed = bulletSpeed;
+		bulletSpawner.bulletRange = bulletRange;
+		bulletSpawner.delay = delay;
+		bulletSpawner.interval = interval;
+		bulletSpawner.intervalVariation = intervalVariation;
 		// The local positions must be read here, before the spawner and receiver are destroyed
 		// below.
-		spawnner.bulletStartLocal = spawner.transform.localPosition;
-		spawnner.bulletEndLocal = receiver.transform.localPosition;
+		bulletSpawner.bulletStartLocal = spawner.transform.localPosition;
+		bulletSpawner.bulletEndLocal = receiver.transform.localPosition;
 		
 		// Unlinks the handle so it no longer refers to the controller that is about to be
 		// destroyed.
@@ -125,17 +125,17 @@ public class ControllerBulletBallSpawner2 : ControllerGeneric {
 		base.CopyFromRemoteControl (rc);
 		CopyParentingFromRemoteControl(rc);
 		
-		ControllerBulletBallSpawner2 newController = rc.controller.GetComponent<ControllerBulletBallSpawner2>();
+		ControllerBulletBallSpawner2 sourceController = rc.controller.GetComponent<ControllerBulletBallSpawner2>();
 		
-		bulletSpeed = newController.bulletSpeed;
-		delay = newController.delay;
-		interval = newController.interval;
-		intervalVariation = newController.intervalVariation;
+		bulletSpeed = sourceController.bulletSpeed;
+		delay = sourceController.delay;
+		interval = sourceController.interval;
+		intervalVariation = sourceController.intervalVariation;
 		
-		PresetsBulletBallSpawner2 spawnpoint = remoteControl.gameObject.GetComponent<PresetsBulletBallSpawner2>();
-		spawnpoint.bulletSpeed = newController.bulletSpeed;
-		spawnpoint.delay = newController.delay;
-		spawnpoint.interval = newController.interval;
-		spawnpoint.intervalVariation = newController.intervalVariation;
+		PresetsBulletBallSpawner2 preset = remoteControl.gameObject.GetComponent<PresetsBulletBallSpawner2>();
+		preset.bulletSpeed = sourceController.bulletSpeed;
+		preset.delay = sourceController.delay;
+		preset.interval = sourceController.interval;
+		preset.intervalVariation = sourceController.intervalVariation;
 	}
 }

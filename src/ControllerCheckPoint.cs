@@ -177,15 +177,15 @@ public class ControllerCheckPoint : ControllerGeneric {
 		CopyParentingFromRemoteControl(rc);
 		
 		PresetsCheckPoint preset = rc.gameObject.GetComponent<PresetsCheckPoint>();
-		PresetsCheckPoint spawnpoint = remoteControl.gameObject.GetComponent<PresetsCheckPoint>();
+		PresetsCheckPoint ownPreset = remoteControl.gameObject.GetComponent<PresetsCheckPoint>();
 		
 		// Alignment is cleared first, so the copied world position is not snapped back to the
 		// platform.
-		spawnpoint.controllerSpawn.remoteControl.alignX = BoxAlignment.None;
-		spawnpoint.controllerSpawn.remoteControl.alignY = BoxAlignment.None;
-		spawnpoint.controllerSpawn.remoteControl.alignZ = BoxAlignment.None;
+		ownPreset.controllerSpawn.remoteControl.alignX = BoxAlignment.None;
+		ownPreset.controllerSpawn.remoteControl.alignY = BoxAlignment.None;
+		ownPreset.controllerSpawn.remoteControl.alignZ = BoxAlignment.None;
 		
-		spawnpoint.controllerSpawn.remoteControl.SetPosition(preset.controllerSpawn.transform.position);
-		spawnpoint.controllerSpawn.remoteControl.transform.rotation = preset.controllerSpawn.transform.rotation;
+		ownPreset.controllerSpawn.remoteControl.SetPosition(preset.controllerSpawn.transform.position);
+		ownPreset.controllerSpawn.remoteControl.transform.rotation = preset.controllerSpawn.transform.rotation;
 	}
 }

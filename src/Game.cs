@@ -457,7 +457,7 @@ public class Game : MonoBehaviour
         {
             currentLevelNumber = levelNumber;
             currentLevelName = request.asset.name;
-            levelCurrent = Instantiate(request.asset as GameObject) as GameObject;
+            levelCurrent = Instantiate(request.asset as GameObject);
             levelCurrent.name = "LEVEL " + currentLevelName;
             levelCurrentStart = GetStartObject(levelCurrent);
             levelCurrentFinish = GetFinishObject(levelCurrent);
@@ -520,19 +520,19 @@ public class Game : MonoBehaviour
 
     void DoRespawnInstant(bool restart = false)
     {
-        bool _restart = restart;
+        bool fullRestart = restart;
 
-        if (!_restart)
+        if (!fullRestart)
         {
             // Respawning at the level start is handled as a full restart, clearing the timer and
             // start/finish flags.
             if (SpawnPoint.isLevelStart) // If registered checkpoint was level start ...
             {
-                _restart = true;
+                fullRestart = true;
             }
         }
 
-        if (_restart)
+        if (fullRestart)
         {
             gameStarted = false;
             gameFinished = false;
@@ -547,7 +547,7 @@ public class Game : MonoBehaviour
         {
             SetGameState(GameState.SpawningForStart);
         }
-        else if (_restart)
+        else if (fullRestart)
         {
             SetGameState(GameState.SpawningForRestart);
         }
@@ -597,8 +597,8 @@ public class Game : MonoBehaviour
     void DoPause(GameState pauseState = GameState.Paused)
     {
         Time.timeScale = 0f;
-        // Keeps the physics step proportional to timeScale: 0 while paused, 0.02 when running.
-        Time.fixedDeltaTime = Time.timeScale * 0.02f; // 0.02f is default, by TimeScale 1f
+        // Keeps the physics step proportional to timeScale: 0 while paused, the default when running.
+        Time.fixedDeltaTime = Time.timeScale * Globals.fixedFrameTime; // default, by TimeScale 1f
 
         // Timer only runs between the first move and the finish, so pausing outside that window
         // leaves it untouched.
@@ -614,7 +614,7 @@ public class Game : MonoBehaviour
     void DoUnpause(bool restorePreviousState = true)
     {
         Time.timeScale = 1f;
-        Time.fixedDeltaTime = Time.timeScale * 0.02f; // 0.02f is default, by TimeScale 1f
+        Time.fixedDeltaTime = Time.timeScale * Globals.fixedFrameTime; // default, by TimeScale 1f
 
         if (gameStarted  & !gameFinished)
         {

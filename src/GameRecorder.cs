@@ -62,7 +62,7 @@ public class GameRecorder : MonoBehaviour
 				if (tempFlickBegan){
 					tempFlickBegan = false;
 					Vector3 touchStartRelative = ConvertTouchPosToScreenRelative(tempTouchStart);
-					Vector3 tempTouchEnd = ConvertTouchPosToScreenRelative(ballTouchPos);
+					Vector3 touchEndRelative = ConvertTouchPosToScreenRelative(ballTouchPos);
 					// Duration is counted in physics steps; for example, 30 steps at a
 					// fixedDeltaTime of 0.02 gives 0.6 seconds.
 					float touchDuration = Time.fixedDeltaTime*(recordFrameCount - tempTouchStartFrame);
@@ -72,7 +72,7 @@ public class GameRecorder : MonoBehaviour
 					// with the ball frame of the same index.
 					CreateAttribute(xmlDocument,nodeTouch,"f", tempTouchStartFrame.ToString());
 					CreateAttribute(xmlDocument,nodeTouch,"posS",Utils.Vector3ToString(touchStartRelative,5));
-					CreateAttribute(xmlDocument,nodeTouch,"posE",Utils.Vector3ToString(tempTouchEnd,5));
+					CreateAttribute(xmlDocument,nodeTouch,"posE",Utils.Vector3ToString(touchEndRelative,5));
 					CreateAttribute(xmlDocument,nodeTouch,"dur", Utils.RoundFloat(touchDuration,5).ToString("F5", CultureInfo.InvariantCulture));
 					rootNodeTouchData.AppendChild(nodeTouch);
 				}
@@ -126,9 +126,9 @@ public class GameRecorder : MonoBehaviour
 			isRecording = false;
 
 			xmlDocument.PreserveWhitespace = true;
-			float a = Time.realtimeSinceStartup;
+			float saveStartTime = Time.realtimeSinceStartup;
 			xmlDocument.Save(filePath+fileName);
-			Debug.Log("GameRecorder -> StopRecording - saving xml took: "+(Time.realtimeSinceStartup - a).ToString("f9")+" path:"+filePath+fileName);
+			Debug.Log("GameRecorder -> StopRecording - saving xml took: "+(Time.realtimeSinceStartup - saveStartTime).ToString("f9")+" path:"+filePath+fileName);
 			
 			xmlDocument.RemoveAll();
 			xmlDocument = null;

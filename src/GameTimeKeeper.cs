@@ -86,8 +86,7 @@ public class GameTimeKeeper : MonoBehaviour
 		return sessionTime;
 	}
 	public void GetTimer(out int minutes, out int seconds, out int hundreds){
-		float timerValue = GetTimer();
-		Utils.GetSplitedTime(timerValue, out minutes, out seconds, out hundreds );
+		Utils.GetSplitedTime(GetTimer(), out minutes, out seconds, out hundreds );
 	}
 	public override string ToString()
 	{
