@@ -38,9 +38,7 @@ public class DialogPlayRecord : GenericDialog
 
 		int		timeMin, timeSec, timeHundreds;
 
-		float	record				= levelData.record;
-
-		Utils.GetSplitedTime(record, out timeMin, out timeSec, out timeHundreds);
+		Utils.GetSplitedTime(levelData.record, out timeMin, out timeSec, out timeHundreds);
 		currentTimeMinSec.text				= timeMin.ToString("00") + ":" + timeSec.ToString("00") + ".";
 		currentTimeHundreds.text			= timeHundreds.ToString("00");
 	}

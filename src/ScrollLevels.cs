@@ -45,7 +45,7 @@ public class ScrollLevels : MonoBehaviour {
 		}
 		float offsetX = 0;
 		float currentX = offsetX;
-		RectTransform scrollRect = scrollController.scrollRect.content;
+		RectTransform content = scrollController.scrollRect.content;
 		int levelsCount = Globals.levelsCount;
 		// Round up so a partial last arena still gets a panel: 14 levels give 2 full arenas plus
 		// 1, so 3.
@@ -63,7 +63,7 @@ public class ScrollLevels : MonoBehaviour {
 			arenaLevel.arenaNumber = i;
 			arenaLevel.scrollLevels = this;
 			arenas[i] = arenaLevel;
-			arenaLevel.rectTransform.SetParent(scrollRect);
+			arenaLevel.rectTransform.SetParent(content);
 			arenaLevel.rectTransform.localScale = Vector3.one;
 			arenaLevel.rectTransform.localPosition = new Vector3 (currentX, -80, 0);
 			// Both positions are set; each arena is placed right after the previous one by its
@@ -81,7 +81,7 @@ public class ScrollLevels : MonoBehaviour {
 		arenaSoon.arenaNumber = key;
 		arenaSoon.scrollLevels = this;
 		arenas[key] = arenaSoon;
-		arenaSoon.rectTransform.SetParent(scrollRect);
+		arenaSoon.rectTransform.SetParent(content);
 		arenaSoon.rectTransform.localScale = Vector3.one;
 		arenaSoon.rectTransform.localPosition = new Vector3 (currentX, -80, 0);
 		arenaSoon.rectTransform.anchoredPosition = new Vector3 (currentX, -80, 0);
@@ -91,17 +91,17 @@ public class ScrollLevels : MonoBehaviour {
 		currentX += offsetX;
 		// Content width is the sum of all arena widths, which the scroll range and normalized
 		// positions depend on.
-		scrollRect.sizeDelta = new Vector2(currentX, scrollRect.sizeDelta.y);
+		content.sizeDelta = new Vector2(currentX, content.sizeDelta.y);
 
 		//remap to fit on various aspect ratios
-		scrollRect.localScale = scrollRect.localScale * RectTransformAspectScaler.GetScaleForAspectRatio(1f, 1.12f, 1.333333f, 1.777777f);
+		content.localScale = content.localScale * RectTransformAspectScaler.GetScaleForAspectRatio(1f, 1.12f, 1.333333f, 1.777777f);
 
 		// all layers that need to match with levels map - levels map is different in size and is scaled for various aspect ratios
 		foreach(RectTransform layer in layers) {
 			// Layers copy the content size and position so their children line up with the arenas
 			// at the same scale.
-			layer.sizeDelta = scrollRect.sizeDelta;
-			layer.localPosition = scrollRect.localPosition;
+			layer.sizeDelta = content.sizeDelta;
+			layer.localPosition = content.localPosition;
 			layer.localScale = layer.localScale * RectTransformAspectScaler.GetScaleForAspectRatio(1f, 1.12f, 1.333333f, 1.777777f);
 		}
 
@@ -186,10 +186,9 @@ public class ScrollLevels : MonoBehaviour {
 		}
 
 		//get target - level name text
-		int arenaKey = highlightArenaNumber;
 		// Zero-based slot inside the arena: level 14 in arena 3 gives 14-1-12 = 1.
 		int arenaLevelNumber = highlightLevelNumber - 1 - (highlightArenaNumber-1)*6;
-		RectTransform targetRect = arenas[arenaKey].levelsTitle[arenaLevelNumber].rectTransform;
+		RectTransform targetRect = arenas[highlightArenaNumber].levelsTitle[arenaLevelNumber].rectTransform;
 		UserInterface.GetInstance().StartHighlighting(targetRect,  1.8f, 1f);
 	}
 
@@ -259,8 +258,8 @@ public class ScrollLevels : MonoBehaviour {
 		int arenaNumber = GetArenaNumber(levelNumber);
 
 		ArenaLevel arena = arenas[arenaNumber] as ArenaLevel;
-		Image points = arena.levelsPoints[levelNumber-1 - (arenaNumber-1)*6] as Image;
-		Text label = arena.levelsTitle[levelNumber-1 - (arenaNumber-1)*6] as Text;
+		Image points = arena.levelsPoints[levelNumber-1 - (arenaNumber-1)*6];
+		Text label = arena.levelsTitle[levelNumber-1 - (arenaNumber-1)*6];
 		label.rectTransform.anchoredPosition = arena.levelsTitleInitialPositions[levelNumber-1 - (arenaNumber-1)*6];
 		points.gameObject.SetActive(true);
 		points.sprite = SpriteManager.GetInstance().spritePoints[fromPoints];
@@ -305,9 +304,9 @@ public class ScrollLevels : MonoBehaviour {
 		int arenaNumber = GetArenaNumber(levelNumber);
 
 		ArenaLevel arena = arenas[arenaNumber] as ArenaLevel;
-		Image bg = arena.levelsBg[levelNumber-1 - (arenaNumber-1)*6] as Image;
-		Image points = arena.levelsPoints[levelNumber-1 - (arenaNumber-1)*6] as Image;
-		Image wildcard = arena.levelsWildcards[levelNumber-1 - (arenaNumber-1)*6] as Image;
+		Image bg = arena.levelsBg[levelNumber-1 - (arenaNumber-1)*6];
+		Image points = arena.levelsPoints[levelNumber-1 - (arenaNumber-1)*6];
+		Image wildcard = arena.levelsWildcards[levelNumber-1 - (arenaNumber-1)*6];
 
 		wildcard.transform.localScale = Vector3.zero;
 		wildcard.gameObject.SetActive(true);
@@ -333,8 +332,7 @@ public class ScrollLevels : MonoBehaviour {
 	}
 
 	private int GetArenaNumber(int levelNumber) {
-		int arenaNumber = (levelNumber-1) / 6 + 1;
-		return arenaNumber;
+		return (levelNumber-1) / 6 + 1;
 	}
 
 	public void ShowUnlockArena(int arenaNumber, bool doScroll = true, bool doSound = true) {

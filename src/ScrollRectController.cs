@@ -119,16 +119,16 @@ public class ScrollRectController : MonoBehaviour {
 
 	//checks if container contains item
 	public bool IsItemVisible(RectTransform item) {
-		Vector3[] cont = GetCorners();
+		Vector3[] viewCorners = GetCorners();
 		
-		Vector3[] test = new Vector3[4];
-		item.GetWorldCorners(test);
+		Vector3[] itemCorners = new Vector3[4];
+		item.GetWorldCorners(itemCorners);
 		
 		// Visible means any horizontal overlap; vertical position is ignored.
-		if(test[0].x > cont[2].x) {
+		if(itemCorners[0].x > viewCorners[2].x) {
 			return false;
 		}
-		if(test[2].x < cont[0].x) {
+		if(itemCorners[2].x < viewCorners[0].x) {
 			return false;
 		}
 		return true;

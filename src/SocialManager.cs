@@ -32,13 +32,13 @@ public class SocialManager
 	public event ShareResultEventhandler ShareResultEvent;
 
 	/// <summary>
-	/// Formats the level time as two-digit fields, for example 1 min 5 sec 7 ms gives "01:05.07".
+	/// Formats the level time as two-digit fields, for example 1 min 5 sec 7 hundredths gives "01:05.07".
 	/// </summary>
 	string GetTimeFormatted()
 	{
-		int min, sec, ms;
-		Utils.GetSplitedTime(Game.levelTime,out min,out sec,out ms);
-		return min.ToString("D2")+":"+sec.ToString("D2")+"."+ms.ToString("D2");
+		int min, sec, hundreds;
+		Utils.GetSplitedTime(Game.levelTime,out min,out sec,out hundreds);
+		return min.ToString("D2")+":"+sec.ToString("D2")+"."+hundreds.ToString("D2");
 	}
 
 	string fbPostMesage{get{return "Check out my score on GyroSphere Trials!";}}
